@@ -133,7 +133,7 @@ namespace MediaConverterPCApp
                         // The handler is attached after Connect and before the first request, so
                         // the replies that follow reach DataReceived.
                         connector.SelectedConnection.DataReceived += DataReceived;
-                        connector.SelectedConnection.Send((byte)MessageIDs.Read_ModelSerialNumber, new byte[] { });
+                        connector.SelectedConnection.Send((byte)MessageIDs.Read_SN_Info, new byte[] { });
                         // This starts the endless poll cycle. After it, only DataReceived and
                         // RepeatMsg keep it going.
                         Read_SQI();
@@ -248,7 +248,7 @@ namespace MediaConverterPCApp
                 case (byte)MessageIDs.Do_CableTest:
                     deviceStatus.CableStatus = (CableStatus)data.Data[0];
                     break;
-                case (byte)MessageIDs.Read_ModelSerialNumber:
+                case (byte)MessageIDs.Read_SN_Info:
                     // Bytes arrive least significant first and are reversed before hex formatting.
                     // For example, {0x34, 0x12} gives "1234".
                     deviceStatus.SerialNumber = string.Join("", data.Data.Reverse().Select(b => $"{b:X2}"));

@@ -48,7 +48,7 @@ namespace MediaConverterPCApp.Logic
                 // Each read enumerates the system ports again and builds fresh RS232 objects. Only
                 // the Serial interface yields any entries.
                 ObservableCollection<IPort> ports = new ObservableCollection<IPort>();
-                if (_selectedInterface == InterfaceType.Serial)
+                if (_selectedInterface == InterfaceType.RS232)
                 {
                     foreach (string portName in SerialPort.GetPortNames())
                     {
@@ -80,8 +80,8 @@ namespace MediaConverterPCApp.Logic
                     var attribute = val.GetAttributeOfType<DisplayAttribute>();
                     // A rate is listed only when its Display attribute's resource type is
                     // SerialDataRate and the Serial interface is selected.
-                    if (_selectedInterface == InterfaceType.Serial &&
-                        attribute.ResourceType == typeof(Types.SerialDataRate))
+                    if (_selectedInterface == InterfaceType.RS232 &&
+                        attribute.ResourceType == typeof(RS232))
                     {
                         available.Add(new KeyValuePair<string, BaudRate>(attribute.Name, val));
                     }
@@ -98,7 +98,7 @@ namespace MediaConverterPCApp.Logic
             set
             {
                 // Assigning null falls back to 115200 baud.
-                _baudRate = value ?? Logic.BaudRate.Baud115200;
+                _baudRate = value ?? Logic.BaudRate.RS232_115200;
                 RaisePropertyChanged(PropertyChangedArgs.Available);
                 RaisePropertyChanged(PropertyChangedArgs.BaudRate);
                 InvokePropertyChanged(nameof(IsConnected));

@@ -1,5 +1,3 @@
-using MediaConverterPCApp.Properties;
-
 namespace MediaConverterPCApp.Logic
 {
     /// <summary>

@@ -22,6 +22,11 @@ namespace MediaConverterPCApp.Logic
             propertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
 
+        protected void RaisePropertyChanged(PropertyChangedEventArgs eventArgs)
+        {
+            propertyChanged?.Invoke(this, eventArgs);
+        }
+
         public void OnTrackedPropertyChanged<T>(ref T storage, T value, bool setDirty = true, [CallerMemberName] string propertyName = null)
         {
             // Any value stored over a null counts as a change, even when the new value is also

@@ -23,7 +23,7 @@ namespace MediaConverterPCApp.Logic
         public EventHandler<DataEventArgs> DataReceived
         {
             get => dataReceived;
-            set => SetProperty(ref dataReceived, value);
+            set => OnPropertyChanged(ref dataReceived, value);
         }
 
         public bool IsConnected => serialPort.IsOpen;
@@ -226,25 +226,25 @@ namespace MediaConverterPCApp.Logic
         /// </summary>
         public void ReadSN()
         {
-            Frame frame = new Frame((byte)SerialCommands.GET_SN, new byte[0]);
+            Frame frame = new Frame(MessageID.ReadSN, new byte[0]);
             byte[] bytes = frame.GetBytes();
             serialPort.Write(bytes, 0, bytes.Length);
         }
         public void ReadHW()
         {
-            Frame frame = new Frame((byte)SerialCommands.GET_HW, new byte[0]);
+            Frame frame = new Frame(MessageID.RaedHwInfo, new byte[0]);
             byte[] bytes = frame.GetBytes();
             serialPort.Write(bytes, 0, bytes.Length);
         }
         public void ReadSW()
         {
-            Frame frame = new Frame((byte)SerialCommands.GET_SW, new byte[0]);
+            Frame frame = new Frame(MessageID.ReadSwInfo, new byte[0]);
             byte[] bytes = frame.GetBytes();
             serialPort.Write(bytes, 0, bytes.Length);
         }
         public void ReadStatus()
         {
-            Frame frame = new Frame((byte)SerialCommands.GET_STATUS, new byte[0]);
+            Frame frame = new Frame(MessageID.ReadStatus, new byte[0]);
             byte[] bytes = frame.GetBytes();
             serialPort.Write(bytes, 0, bytes.Length);
         }

@@ -84,6 +84,42 @@ namespace Notifications
 
         internal static readonly PropertyChangedEventArgs CreepStatusBarText;
 
+        internal static readonly PropertyChangedEventArgs AvailableBaudRate;
+
+        internal static readonly PropertyChangedEventArgs Available;
+
+        internal static readonly PropertyChangedEventArgs BaudRate;
+
+        internal static readonly PropertyChangedEventArgs ChannelID;
+
+        internal static readonly PropertyChangedEventArgs ShowBindingWarning;
+
+        internal static readonly PropertyChangedEventArgs SlowChannelMode;
+
+        internal static readonly PropertyChangedEventArgs AutoStart;
+
+        internal static readonly PropertyChangedEventArgs IsTX;
+
+        internal static readonly PropertyChangedEventArgs Direction;
+
+        internal static readonly PropertyChangedEventArgs CrcMode;
+
+        internal static readonly PropertyChangedEventArgs FrameTimeMax;
+
+        internal static readonly PropertyChangedEventArgs FrameTimeMin;
+
+        internal static readonly PropertyChangedEventArgs NibbleCount;
+
+        internal static readonly PropertyChangedEventArgs PulsePause;
+
+        internal static readonly PropertyChangedEventArgs SPCEnabled;
+
+        internal static readonly PropertyChangedEventArgs UnitTime;
+
+        internal static readonly PropertyChangedEventArgs PulsePauseFramePeriod;
+
+        internal static readonly PropertyChangedEventArgs FwEchoMode;
+
         static PropertyChangedArgs()
         {
             // Names starting with an underscore refer to backing members, not public properties,
@@ -126,6 +162,24 @@ namespace Notifications
             LinkUpTimer = new PropertyChangedEventArgs("_LinkUpTimer");
             Speed = new PropertyChangedEventArgs("Speed");
             CreepStatusBarText = new PropertyChangedEventArgs("_CreepStatusBarText");
+            AvailableBaudRate = new PropertyChangedEventArgs("AvailableBaudRate");
+            Available = new PropertyChangedEventArgs("Available");
+            BaudRate = new PropertyChangedEventArgs("BaudRate");
+            ChannelID = new PropertyChangedEventArgs("ChannelID");
+            ShowBindingWarning = new PropertyChangedEventArgs("ShowBindingWarning");
+            SlowChannelMode = new PropertyChangedEventArgs("SlowChannelMode");
+            AutoStart = new PropertyChangedEventArgs("AutoStart");
+            IsTX = new PropertyChangedEventArgs("IsTX");
+            Direction = new PropertyChangedEventArgs("Direction");
+            CrcMode = new PropertyChangedEventArgs("CrcMode");
+            FrameTimeMax = new PropertyChangedEventArgs("FrameTimeMax");
+            FrameTimeMin = new PropertyChangedEventArgs("FrameTimeMin");
+            NibbleCount = new PropertyChangedEventArgs("NibbleCount");
+            PulsePause = new PropertyChangedEventArgs("PulsePause");
+            SPCEnabled = new PropertyChangedEventArgs("SPCEnabled");
+            UnitTime = new PropertyChangedEventArgs("UnitTime");
+            PulsePauseFramePeriod = new PropertyChangedEventArgs("PulsePauseFramePeriod");
+            FwEchoMode = new PropertyChangedEventArgs("FwEchoMode");
         }
     }
 }
