@@ -124,7 +124,7 @@ namespace MediaConverterPCApp
                 connector.SelectedConnection = connector.AvailableConnections.First(b => b.PortName == SelectedInterfaceName);
                 // The connection is made only when this baud-rate entry is offered. Otherwise the
                 // click does nothing and shows no message.
-                if (connector.AvailableBaudRate.Contains(new KeyValuePair<string, BaudRate>("RS232-115200", BaudRate.RS232_115200)))
+                if (connector.AvailableBaudRate.Contains(new KeyValuePair<string, BaudRate>("115200", BaudRate.RS232_115200)))
                 {
                     connector.BaudRate = BaudRate.RS232_115200;
                     if (!connector.IsConnected)

@@ -559,10 +559,6 @@ namespace MediaConverterPCApp.Logic
             // the cast.
             b = (byte)(b | (nibbleCount << 5));
 
-            // spcEnabled is written into bit 7 of register 1.
-            if (spcEnabled)
-                b |= 0x80;
-
             return b;
         }
 
@@ -576,6 +572,7 @@ namespace MediaConverterPCApp.Logic
             //Bit 0 Individual control flow (0) or pulse pause control flow (1)
             //Bit 1-2 Forward echo
             //Bit 3-4 slow channel mode
+            //Bit 7 SPC enable
             byte b = 0;
 
             if (pulsePause)
@@ -585,6 +582,9 @@ namespace MediaConverterPCApp.Logic
             b = (byte)(b | (byte)fwdEchoMode << 1);
 
             b = (byte)(b | (byte)slowChannelMode << 3);
+
+            if (spcEnabled)
+                b |= 0x80;
 
             return b;
         }

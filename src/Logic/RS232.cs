@@ -97,6 +97,11 @@ namespace MediaConverterPCApp.Logic
                         }
                     }
                 }
+                catch (ThreadInterruptedException)
+                {
+                    // Disconnect ends this thread.
+                    return;
+                }
                 catch (Exception)
                 {
                 }
@@ -109,14 +114,23 @@ namespace MediaConverterPCApp.Logic
                 return;
             }
 
-            int bytesToRead = serialPort.BytesToRead;
-            if (bytesToRead < 1)
+            byte[] data;
+            try
             {
+                int bytesToRead = serialPort.BytesToRead;
+                if (bytesToRead < 1)
+                {
+                    return;
+                }
+
+                data = new byte[bytesToRead];
+                serialPort.Read(data, 0, bytesToRead);
+            }
+            catch (InvalidOperationException)
+            {
+                // The port was closed after the check above.
                 return;
             }
-
-            byte[] data = new byte[bytesToRead];
-            serialPort.Read(data, 0, bytesToRead);
             messageQueue.Add(data);
         }
 
@@ -216,7 +230,7 @@ namespace MediaConverterPCApp.Logic
             messageQueue.Clear();
             serialPort.Close();
             ClearTimers();
-            processingThread.Abort();
+            processingThread.Interrupt();
             stopwatch.Stop();
             InvokePropertyChanged(nameof(IsConnected));
         }

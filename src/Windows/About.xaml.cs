@@ -1,3 +1,4 @@
+using System.Reflection;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -9,11 +10,15 @@ namespace MediaConverterPCApp.Windows
     public partial class About : Window
     {
         /// <summary>
-        /// Builds the window from its XAML; the two labels are left empty here.
+        /// Builds the window from its XAML and fills the two labels with the program's name and
+        /// version.
         /// </summary>
         public About()
         {
             InitializeComponent();
+            AssemblyName assemblyName = Assembly.GetExecutingAssembly().GetName();
+            AppNameLabel.Content = assemblyName.Name;
+            version_Label.Content = assemblyName.Version.ToString();
         }
     }
 }

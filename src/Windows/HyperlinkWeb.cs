@@ -16,7 +16,8 @@ namespace MediaConverterPCApp.Windows
             Process p = new Process();
             p.StartInfo = new ProcessStartInfo()
             {
-                FileName = NavigateUri.AbsoluteUri
+                FileName = NavigateUri.AbsoluteUri,
+                UseShellExecute = true
             };
             p.Start();
         }
