@@ -79,7 +79,7 @@ namespace MediaConverterPCApp.Logic
                 {
                     var attribute = val.GetAttributeOfType<DisplayAttribute>();
                     // A rate is listed only when its Display attribute's resource type is
-                    // SerialDataRate and the Serial interface is selected.
+                    // RS232 and the RS232 interface is selected.
                     if (_selectedInterface == InterfaceType.RS232 &&
                         attribute.ResourceType == typeof(RS232))
                     {
