@@ -25,53 +25,64 @@ namespace MediaConverterPCApp.Logic
             Timer t = new Timer(500);
             t.Elapsed += T_Elapsed;
             t.Start();
-            resTimeout.Add(new KeyValuePair<int, Timer>(id, t));
+            lock (resTimeout)
+            {
+                resTimeout.Add(new KeyValuePair<int, Timer>(id, t));
+            }
         }
 
         protected void RemoveTimer(int id)
         {
             // A missing id yields the default pair, so the equality check below makes an unknown
             // id a no-op; with duplicate ids only the first timer is removed.
-            KeyValuePair<int, Timer> timer = resTimeout.FirstOrDefault(x => x.Key == id);
-            if (!timer.Equals(default(KeyValuePair<int, Timer>)))
+            lock (resTimeout)
             {
-                timer.Value?.Dispose();
-                resTimeout.Remove(timer);
+                KeyValuePair<int, Timer> timer = resTimeout.FirstOrDefault(x => x.Key == id);
+                if (!timer.Equals(default(KeyValuePair<int, Timer>)))
+                {
+                    timer.Value?.Dispose();
+                    resTimeout.Remove(timer);
+                }
             }
         }
 
         protected void ClearTimers()
         {
-            foreach (var timer in resTimeout)
+            lock (resTimeout)
             {
-                timer.Value?.Dispose();
-            }
+                foreach (var timer in resTimeout)
+                {
+                    timer.Value?.Dispose();
+                }
 
-            resTimeout.Clear();
+                resTimeout.Clear();
+            }
         }
 
         /// <summary>
-        /// Runs on a thread-pool thread, so the list can be changed here while the receive thread
-        /// also removes entries; exceptions are swallowed.
+        /// Runs on a thread-pool thread while the receive thread also removes entries, so the list
+        /// is changed under its lock; exceptions are swallowed.
         /// </summary>
         private void T_Elapsed(object sender, ElapsedEventArgs e)
         {
             try
             {
-                var item = resTimeout.FirstOrDefault((x) => x.Value == sender as Timer);
-
-                // An entry with id 0 is neither removed nor reported, so its timer keeps elapsing
-                // every 500 ms until cleared.
-                if (item.Key == 0)
+                lock (resTimeout)
                 {
-                    return;
-                }
+                    var item = resTimeout.FirstOrDefault((x) => x.Value == sender as Timer);
 
-                if (!item.Equals(default(KeyValuePair<int, Timer>)) && resTimeout.Count > 0)
-                {
-                    item.Value?.Dispose();
-                    resTimeout.Remove(item);
-                    ResponseTimeout?.Invoke(this, item.Key);
+                    // A timer no longer in the list (already removed or cleared) is not reported.
+                    if (item.Value == null)
+                    {
+                        return;
+                    }
+
+                    if (!item.Equals(default(KeyValuePair<int, Timer>)) && resTimeout.Count > 0)
+                    {
+                        item.Value?.Dispose();
+                        resTimeout.Remove(item);
+                        ResponseTimeout?.Invoke(this, item.Key);
+                    }
                 }
             }
             catch
