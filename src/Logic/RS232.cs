@@ -62,6 +62,7 @@ namespace MediaConverterPCApp.Logic
             }
             catch (Exception)
             {
+                throw;
             }
         }
 
@@ -76,10 +77,10 @@ namespace MediaConverterPCApp.Logic
                     if (stopwatch.ElapsedMilliseconds > 500)
                     {
                         receivedData = new byte[0];
-                        stopwatch.Restart();
                     }
+                    stopwatch.Restart();
 
-                    // Chunks arriving more than 500 ms after the last restart drop any buffered
+                    // Chunks arriving more than 500 ms after the previous chunk drop any buffered
                     // partial frame first.
                     receivedData = receivedData.Concat(message).ToArray();
                     // Four bytes is the smallest slice that can be tested for a frame; leftover
@@ -164,8 +165,13 @@ namespace MediaConverterPCApp.Logic
                     return false;
                 }
 
-                // Throws when STX is among the last two bytes; the catch then drops the whole
-                // buffer.
+                // With STX among the last two bytes the length has not arrived yet: keep from STX
+                // onward.
+                if (start + 2 >= input.Length)
+                {
+                    rest = input.SubArray(start, input.Length - start);
+                    return false;
+                }
                 byte length = input[start + 2];
                 stop = start + length + 3;
                 // Requires at least one byte beyond stop, so a frame is parsed only once its ETX
@@ -173,7 +179,11 @@ namespace MediaConverterPCApp.Logic
                 if (stop < input.Length)
                 {
                     Frame frame = new Frame(input.SubArray(start, length + 4));
-                    ProcessFrame(frame);
+                    // A frame whose checksum does not match is skipped.
+                    if (frame.CheckSum == input[stop])
+                    {
+                        ProcessFrame(frame);
+                    }
                     // Skips past stop + 1, which is the ETX byte, so the rest starts at the next
                     // frame.
                     rest = input.SubArray(stop + 1, input.Length - stop - 1);
@@ -228,9 +238,10 @@ namespace MediaConverterPCApp.Logic
                 serialPort.DiscardOutBuffer();
             }
             messageQueue.Clear();
+            serialPort.DataReceived -= SerialPort_DataReceived;
             serialPort.Close();
             ClearTimers();
-            processingThread.Interrupt();
+            processingThread?.Interrupt();
             stopwatch.Stop();
             InvokePropertyChanged(nameof(IsConnected));
         }
@@ -295,7 +306,8 @@ namespace MediaConverterPCApp.Logic
             public byte CheckSum => (byte)((int)ID + Length + Data.Sum(b => b));
 
             /// <summary>
-            /// Expects the buffer to start at STX; ETX is not read.
+            /// Expects the buffer to start at STX; neither the checksum nor ETX is read, the caller
+            /// checks the checksum.
             /// </summary>
             public Frame(byte[] data)
             {
@@ -309,9 +321,6 @@ namespace MediaConverterPCApp.Logic
                 {
                     Data[i] = data[ptr++];
                 }
-                byte checksum = data[ptr];
-                // Checked only in debug builds; in release a bad checksum still produces a frame.
-                Debug.Assert(CheckSum == checksum);
             }
 
             public Frame(byte id, byte[] data)

@@ -77,18 +77,23 @@ namespace MediaConverterPCApp.Tests
             port.Send((byte)MessageIDs.Read_SQI, new byte[] { });
             Assert.Equal(new byte[] { 0x02, 0x10, 0x00, 0x10, 0x03 }, pair.Read(5));
 
-            // RS232 drops a partial frame when a chunk comes more than 500 ms after its last
-            // restart; waiting past that first makes the next chunk restart it, so the split
-            // frame below arrives well inside one window.
-            Thread.Sleep(600);
-            pair.Write(new byte[] { 0xFF, 0x00 }.Concat(Reply(MessageIDs.Read_SQI, 5)).ToArray());
+            // A reply split across the 500 ms mark since Connect still arrives whole: only a gap
+            // of more than 500 ms between its chunks drops the partial frame.
+            byte[] sqi = new byte[] { 0xFF, 0x00 }.Concat(Reply(MessageIDs.Read_SQI, 5)).ToArray();
+            Thread.Sleep(350);
+            pair.Write(sqi[..5]);
+            Thread.Sleep(350);
+            pair.Write(sqi[5..]);
             Assert.True(SerialPair.WaitUntil(() => received.Count == 1));
 
             byte[] split = Reply(MessageIDs.Do_CableTest, 1);
             pair.Write(split[..3]);
             Thread.Sleep(20);
             pair.Write(split[3..]);
-            pair.Write(Reply(MessageIDs.Read_SN_Info, 0x34, 0x12).Concat(Reply(MessageIDs.Read_T1REG, 0x04, 0x00)).ToArray());
+            // A frame with a wrong checksum is skipped; the frames after it still arrive.
+            byte[] corrupt = Reply(MessageIDs.Do_CableTest, 2);
+            corrupt[^2] ^= 0xFF;
+            pair.Write(corrupt.Concat(Reply(MessageIDs.Read_SN_Info, 0x34, 0x12)).Concat(Reply(MessageIDs.Read_T1REG, 0x04, 0x00)).ToArray());
 
             Assert.True(SerialPair.WaitUntil(() => received.Count >= 4));
             Thread.Sleep(100);
@@ -127,6 +132,8 @@ namespace MediaConverterPCApp.Tests
         public void Disconnect_ClosesDuringPollingAndReconnectDeliversEachReplyOnce()
         {
             using var pair = new SerialPair();
+            // Disconnect before any Connect has nothing to end.
+            new RS232(pair.A).Disconnect();
             var connector = Connect(pair, out RS232 port);
             bool disconnected = false;
             connector.Disconnected += (s, e) => disconnected = true;
