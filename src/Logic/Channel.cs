@@ -320,8 +320,8 @@ namespace MediaConverterPCApp.Logic
                     return 0;
 
                 // Example: with nibbleCount 6 and unitTime 3, the result is (120 + 27*6) * 3 =
-                // 846. The product is cast straight to ushort without clamping.
-                return (ushort)((120 + 27 * nibbleCount) * unitTime);
+                // 846. Larger products are clamped to 65535 before the cast.
+                return (ushort)Math.Min((120 + 27 * nibbleCount) * unitTime, ushort.MaxValue);
             }
         }
 

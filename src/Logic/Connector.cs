@@ -109,7 +109,7 @@ namespace MediaConverterPCApp.Logic
         public bool Available
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get => BaudRate != null && SelectedConnection != null;
+            get => _available && BaudRate != null && SelectedConnection != null;
             [MethodImpl(MethodImplOptions.NoInlining)]
             private set
             {
@@ -212,8 +212,7 @@ namespace MediaConverterPCApp.Logic
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Connect()
         {
-            // The field is set directly here, so no change notification is raised for Connecting.
-            _connecting = true;
+            Connecting = true;
             _selectedConnection.Connect(_baudRate);
             // The handler is attached after Connect, so a transmit failure on this connection
             // triggers Disconnect.

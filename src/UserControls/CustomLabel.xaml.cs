@@ -33,9 +33,7 @@ namespace MediaConverterPCApp.UserControls
 
 				SetValue(TextProperty, value);
 
-				// The event carries the name "_Status", not "SetText", so listeners filtering on
-				// SetText never see this change.
-				OnPropertyChanged(PropertyChangedArgs.Status);
+				OnPropertyChanged(new PropertyChangedEventArgs(nameof(SetText)));
             }
         }
 

@@ -13,7 +13,7 @@ namespace MediaConverterPCApp.Windows
         protected override void OnClick()
         {
             base.OnClick();
-            Process p = new Process();
+            using Process p = new Process();
             p.StartInfo = new ProcessStartInfo()
             {
                 FileName = NavigateUri.AbsoluteUri,
