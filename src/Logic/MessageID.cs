@@ -10,7 +10,7 @@ namespace MediaConverterPCApp.Logic
         /// MessageIDs enum where both define it.
         /// </summary>
         public const byte ReadSN = 0x5A;                            // 90,
-        public const byte RaedHwInfo = 0x5B;                        // 91,
+        public const byte ReadHwInfo = 0x5B;                        // 91,
         public const byte ReadSwInfo = 0x5C;                        // 92,
         public const byte ReadStatus = 0x5D;                        // 93,
         public const byte WriteCanConfig = 0x51;                    // 81,

@@ -257,7 +257,7 @@ namespace MediaConverterPCApp.Logic
         }
         public void ReadHW()
         {
-            Frame frame = new Frame(MessageID.RaedHwInfo, new byte[0]);
+            Frame frame = new Frame(MessageID.ReadHwInfo, new byte[0]);
             byte[] bytes = frame.GetBytes();
             serialPort.Write(bytes, 0, bytes.Length);
         }
