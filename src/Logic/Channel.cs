@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel.DataAnnotations;
-using System.Runtime.CompilerServices;
 using Notifications;
 
 namespace MediaConverterPCApp.Logic
@@ -343,7 +342,6 @@ namespace MediaConverterPCApp.Logic
 
         #region ctor
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public Channel(byte id)
         {
             ChannelID = id;
@@ -386,7 +384,6 @@ namespace MediaConverterPCApp.Logic
         /// Reads the configuration of this channel of attached device to <see cref="ModelBase"/>.
         /// </summary>
         /// <param name="port"><see cref="IPort"/> interface.</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void ReadConfiguration(IPort port)
         {
             if (port == null)
@@ -403,7 +400,6 @@ namespace MediaConverterPCApp.Logic
         /// Writes the configuration of <see cref="ModelBase"/> to attached device.
         /// </summary>
         /// <param name="port"><see cref="IPort"/> interface.</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void WriteConfiguration(IPort port)
         {
             // With a null port nothing is sent.
@@ -421,7 +417,6 @@ namespace MediaConverterPCApp.Logic
         /// Sends a command to start the channel communication.
         /// </summary>
         /// <param name="port"><see cref="IPort"/> interface.</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void StartChannel(IPort port)
         {
             if (port == null)
@@ -436,7 +431,6 @@ namespace MediaConverterPCApp.Logic
         /// Sends a command to stop the channel communication.
         /// </summary>
         /// <param name="port"><see cref="IPort"/> interface.</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void StopChannel(IPort port)
         {
             if (port == null)
@@ -452,7 +446,6 @@ namespace MediaConverterPCApp.Logic
         /// </summary>
         /// <param name="port"><see cref="IPort"/> interface.</param>
         /// <param name="data"><see cref="byte"/> array.</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void SendFrame(IPort port, byte[] data)
         {
             if (port == null)
@@ -469,7 +462,6 @@ namespace MediaConverterPCApp.Logic
         /// the unit time and the pulse-pause frame period. Each 16-bit field is read in host byte
         /// order.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void FromBytes(byte[] data)
         {
             // Each setter raises its own notifications, so bindings refresh field by field as
@@ -494,7 +486,6 @@ namespace MediaConverterPCApp.Logic
         /// Gets the byte[] of configured channel.
         /// </summary>
         /// <returns><see cref="byte[]"/>Configured frame.</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public byte[] GetBytes()
         {
             // Unit time is scaled back by 100 for the device, so 3 becomes 300. Values above 655
@@ -510,7 +501,6 @@ namespace MediaConverterPCApp.Logic
         /// Parses the control register 1 into internal variables.
         /// </summary>
         /// <param name="b">Register byte.</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void ParseControlRegister1(byte b)
         {
             // Bit 0 of register 1 holds AutoStart. Bit 2 selects Rx when set and Tx when clear.
@@ -526,7 +516,6 @@ namespace MediaConverterPCApp.Logic
         /// Parses the control register 2 into internal variables.
         /// </summary>
         /// <param name="b">Register byte.</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void ParseControlRegister2(byte b)
         {
             // This field is shifted down by 1 after masking bits 1-2.
@@ -540,7 +529,6 @@ namespace MediaConverterPCApp.Logic
         /// Builds the register byte from current internal variables for control register 1.
         /// </summary>
         /// <returns>Control register 1 as <see cref="byte"/>.</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private byte BuildRegister1()
         {
             // Register 1 is assembled by OR-ing each field into its bit position starting from
@@ -566,7 +554,6 @@ namespace MediaConverterPCApp.Logic
         /// Builds the register byte from current internal variables for control register 2.
         /// </summary>
         /// <returns>Control register 2 as <see cref="byte"/>.</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private byte BuildRegister2()
         {
             //Bit 0 Individual control flow (0) or pulse pause control flow (1)
@@ -589,7 +576,6 @@ namespace MediaConverterPCApp.Logic
             return b;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override string ToString()
         {
             // This text reports only the modified state, not the settings themselves.

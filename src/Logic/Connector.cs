@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel.DataAnnotations;
 using System.IO.Ports;
-using System.Runtime.CompilerServices;
 using Notifications;
 
 namespace MediaConverterPCApp.Logic
@@ -42,7 +41,6 @@ namespace MediaConverterPCApp.Logic
 
         public ObservableCollection<IPort> AvailableConnections
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 // Each read enumerates the system ports again and builds fresh RS232 objects. Only
@@ -71,7 +69,6 @@ namespace MediaConverterPCApp.Logic
 
         public ObservableCollection<KeyValuePair<string, BaudRate>> AvailableBaudRate
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 var available = new ObservableCollection<KeyValuePair<string, BaudRate>>();
@@ -92,9 +89,7 @@ namespace MediaConverterPCApp.Logic
 
         public BaudRate? BaudRate
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get => _baudRate;
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 // Assigning null falls back to 115200 baud.
@@ -108,9 +103,7 @@ namespace MediaConverterPCApp.Logic
 
         public bool Available
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get => _available && BaudRate != null && SelectedConnection != null;
-            [MethodImpl(MethodImplOptions.NoInlining)]
             private set
             {
                 if (_available == value)
@@ -126,7 +119,6 @@ namespace MediaConverterPCApp.Logic
         public IPort SelectedConnection
         {
             get => _selectedConnection;
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 // Reassigning the same connection raises no notifications.
@@ -200,7 +192,6 @@ namespace MediaConverterPCApp.Logic
 
         #region ctor
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public Connector()
         {
         }
@@ -209,7 +200,6 @@ namespace MediaConverterPCApp.Logic
 
         #region methods
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void Connect()
         {
             Connecting = true;
@@ -229,7 +219,6 @@ namespace MediaConverterPCApp.Logic
             Disconnect();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void Disconnect()
         {
             // The handler is detached before the port closes, so a failure raised during
@@ -248,7 +237,6 @@ namespace MediaConverterPCApp.Logic
             Connecting = false;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetReady()
         {
             // Channels are marked ready only while the port is connected. Connecting is cleared in
