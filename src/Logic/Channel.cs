@@ -351,21 +351,21 @@ namespace MediaConverterPCApp.Logic
             {
                 case 1:
                     {
-                        setChannelCfgCommand = 1;
-                        writeChannelCfgCommand = 2;
-                        startChannelCommand = 21;
-                        stopChannelCommand = 22;
-                        xferChannelDataCommand = 41;
+                        setChannelCfgCommand = MessageID.Channel1.ReadConfig;
+                        writeChannelCfgCommand = MessageID.Channel1.WriteConfig;
+                        startChannelCommand = MessageID.Channel1.Start;
+                        stopChannelCommand = MessageID.Channel1.Stop;
+                        xferChannelDataCommand = MessageID.Channel1.Send;
                         break;
                     }
 
                 case 2:
                     {
-                        setChannelCfgCommand = 11;
-                        writeChannelCfgCommand = 12;
-                        startChannelCommand = 31;
-                        stopChannelCommand = 32;
-                        xferChannelDataCommand = 51;
+                        setChannelCfgCommand = MessageID.Channel2.ReadConfig;
+                        writeChannelCfgCommand = MessageID.Channel2.WriteConfig;
+                        startChannelCommand = MessageID.Channel2.Start;
+                        stopChannelCommand = MessageID.Channel2.Stop;
+                        xferChannelDataCommand = MessageID.Channel2.Send;
                         break;
                     }
 
