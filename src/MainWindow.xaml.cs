@@ -20,7 +20,7 @@ namespace MediaConverterPCApp
     {
         public event PropertyChangedEventHandler PropertyChanged;
 
-        private int LastMsgID;
+        private int LastRegister;
 
         private string selectedInterfaceName;
 
@@ -179,21 +179,21 @@ namespace MediaConverterPCApp
         {
             // The two payload bytes are the register number followed by 0.
             Send(MessageIDs.Read_T1REG, new byte[] { 0x12, 0 });
-            LastMsgID = 0x12;
+            LastRegister = 0x12;
         }
 
 
         private void LinkStatus()
         {
             Send(MessageIDs.Read_T1REG, new byte[] { 0x01, 0 });
-            LastMsgID = 0x01;
+            LastRegister = 0x01;
         }
 
 
         private void PolarityInversion()
         {
             Send(MessageIDs.Read_T1REG, new byte[] { 0x19, 0 });
-            LastMsgID = 0x19;
+            LastRegister = 0x19;
         }
 
 
@@ -223,14 +223,14 @@ namespace MediaConverterPCApp
         private void ErrorsCount()
         {
             Send(MessageIDs.Read_T1REG, new byte[] { 0x1a, 0 });
-            LastMsgID = 0x1a;
+            LastRegister = 0x1a;
         }
 
 
         private void LocalErrorsCount()
         {
             Send(MessageIDs.Read_T1REG, new byte[] { 0x0f, 0 });
-            LastMsgID = 0x0f;
+            LastRegister = 0x0f;
         }
 
 
@@ -254,30 +254,30 @@ namespace MediaConverterPCApp
                     deviceStatus.SerialNumber = string.Join("", data.Data.Reverse().Select(b => $"{b:X2}"));
                     break;
                 // All register reads share one message ID and the reply does not say which
-                // register it holds. The branch is chosen only by LastMsgID, so that field must
-                // name the register whose reply comes next.
+                // register it holds. The branch is chosen only by LastRegister, so that field
+                // must name the register whose reply comes next.
                 case (byte)MessageIDs.Read_T1REG:
-                    if (LastMsgID == (byte)0x12)
+                    if (LastRegister == 0x12)
                     {
                         // The chosen bit becomes 0 or 1, and that value is cast straight to the
                         // enum. The same applies to the link and polarity bits below.
                         deviceStatus.MasterSlave = (Logic.MasterSlave)Convert.ToInt32(data.Data[1].GetBit(7));
                         LinkStatus();
                     }
-                    else if (LastMsgID == (byte)0x1)
+                    else if (LastRegister == 0x01)
                     {
                         deviceStatus.LinkStatus = (Logic.LinkStatus)Convert.ToInt32(data.Data[0].GetBit(2));
                         PolarityInversion();
                     }
-                    else if (LastMsgID == (byte)0x19)
+                    else if (LastRegister == 0x19)
                     {
                         deviceStatus.PolarityInversion = (Logic.PolarityInversion)Convert.ToInt32(data.Data[0].GetBit(6));
                         ErrorsCount();
                     }
-                    else if (LastMsgID == (byte)0x1a)
+                    else if (LastRegister == 0x1a)
                     {
-                        deviceStatus.LocalRecieverErrCnt = ((byte)data.Data[1]).GetIntSubsetFromByte(0, 7);
-                        deviceStatus.RemoteRecieverErrCnt = ((byte)data.Data[0]).GetIntSubsetFromByte(0, 7);
+                        deviceStatus.LocalRecieverErrCnt = data.Data[1].GetIntSubsetFromByte(0, 7);
+                        deviceStatus.RemoteRecieverErrCnt = data.Data[0].GetIntSubsetFromByte(0, 7);
                         // No branch below handles register 0x0f, so its reply is dropped. The next
                         // pass does not wait for it. RepeatMsg restarts the cycle 250 ms from now
                         // either way.
@@ -323,15 +323,14 @@ namespace MediaConverterPCApp
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
 
-        private void MenuItem_Click(object sender, RoutedEventArgs e)
+        private void ExitMenuItem_Click(object sender, RoutedEventArgs e)
         {
             Application.Current.Shutdown();
         }
 
-        private void MenuItem_Click_1(object sender, RoutedEventArgs e)
+        private void AboutMenuItem_Click(object sender, RoutedEventArgs e)
         {
-            var WindowAbout = new About() { };
-            WindowAbout.Show();
+            new About().Show();
         }
     }
 }
