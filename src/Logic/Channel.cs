@@ -536,7 +536,7 @@ namespace MediaConverterPCApp.Logic
             byte b = 0;
 
             if (autoStart)
-                b |= (byte)1;
+                b |= 1;
 
             // The numeric value of the Direction enum is OR-ed in unshifted.
             b |= (byte)direction;
@@ -563,7 +563,7 @@ namespace MediaConverterPCApp.Logic
             byte b = 0;
 
             if (pulsePause)
-                b |= (byte)1;
+                b |= 1;
 
             // The value is placed at bits 1-2, the inverse of the shift in ParseControlRegister2.
             b = (byte)(b | (byte)fwdEchoMode << 1);

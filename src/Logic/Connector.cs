@@ -50,8 +50,7 @@ namespace MediaConverterPCApp.Logic
                 {
                     foreach (string portName in SerialPort.GetPortNames())
                     {
-                        RS232 port = new RS232(portName);
-                        ports.Add(port);
+                        ports.Add(new RS232(portName));
                     }
                 }
                 // Reading the list also updates the Available state as a side effect.

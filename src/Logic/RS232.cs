@@ -303,7 +303,7 @@ namespace MediaConverterPCApp.Logic
             /// Sum of id, length and data truncated to a byte; id 0x10 with data {0xF0, 0x05} gives
             /// 0x10 + 2 + 0xF5 = 0x107, sent as 0x07.
             /// </summary>
-            public byte CheckSum => (byte)((int)ID + Length + Data.Sum(b => b));
+            public byte CheckSum => (byte)(ID + Length + Data.Sum(b => b));
 
             /// <summary>
             /// Expects the buffer to start at STX; neither the checksum nor ETX is read, the caller
