@@ -13,7 +13,7 @@ namespace MediaConverterPCApp.Logic
     {
         #region data
 
-        private readonly byte setChannelCfgCommand;
+        private readonly byte readChannelCfgCommand;
         private readonly byte writeChannelCfgCommand;
         private readonly byte startChannelCommand;
         private readonly byte stopChannelCommand;
@@ -351,7 +351,7 @@ namespace MediaConverterPCApp.Logic
             {
                 case 1:
                     {
-                        setChannelCfgCommand = MessageID.Channel1.ReadConfig;
+                        readChannelCfgCommand = MessageID.Channel1.ReadConfig;
                         writeChannelCfgCommand = MessageID.Channel1.WriteConfig;
                         startChannelCommand = MessageID.Channel1.Start;
                         stopChannelCommand = MessageID.Channel1.Stop;
@@ -361,7 +361,7 @@ namespace MediaConverterPCApp.Logic
 
                 case 2:
                     {
-                        setChannelCfgCommand = MessageID.Channel2.ReadConfig;
+                        readChannelCfgCommand = MessageID.Channel2.ReadConfig;
                         writeChannelCfgCommand = MessageID.Channel2.WriteConfig;
                         startChannelCommand = MessageID.Channel2.Start;
                         stopChannelCommand = MessageID.Channel2.Stop;
@@ -393,7 +393,7 @@ namespace MediaConverterPCApp.Logic
 
             // This request carries an empty payload and only sends the read command. The port here
             // applies no reply to the model.
-            port.Send(setChannelCfgCommand, new byte[0]);
+            port.Send(readChannelCfgCommand, new byte[0]);
         }
 
         /// <summary>
